@@ -129,6 +129,27 @@ public class Player : MonoBehaviour
     // Use this for initialization
     void Start()
     {
+        _myTransform = transform;
+        main_camera = Camera.main;
+        RangeCamera = main_camera.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0));
+        _animator = listAnimator[ShipUsing];
+        _myMeshRenderer = listMeshRenderers[ShipUsing];
+        BoostEffect = ShipUsing == 0 ? BoostEffect1 : BoostEffect2;
+        btnStartGame = GameObject.Find("btnStartGame");
+        ShopNow = GameObject.Find("ShopNow");
+        CanvasPlayer = GameObject.Find("CanvasPlayer");
+        _getEventTouchObj = GameObject.Find("GetEventTouch");
+        warning = GameObject.Find("warning");
+        JetEffect = GameObject.Find("JetEffect");
+        Weapons = new GameObject[AllWeapon.Count];
+        for (int i = 0; i < AllWeapon.Count; i++)
+        {
+            Weapons[i] = Instantiate<GameObject>(AllWeapon[i], transform.position, Quaternion.identity);
+            Weapons[i].transform.SetParent(transform);
+            Weapons[i].SetActive(false);
+        }
+        ThunderWeapon = Weapons[5];
+        m_thunder = ThunderWeapon.GetComponent<ThunderWeaponController>();
         bSupperPower = false;
         right = true;
         left = right;
@@ -176,12 +197,28 @@ public class Player : MonoBehaviour
 
    public IEnumerator increaseBonusCoin()
     {
-        yield break;
+        while (goldCount < totalGoldEnd)
+        {
+            goldCount++;
+            txtTotalCoinWin.text = goldCount.ToString();
+            yield return null;
+        }
     }
 
+    /// <summary>
+    /// Turns each health point into one coin, one per frame. The doubled total that the gift and
+    /// _2endx2coin give is twice the coins the win ends with.
+    /// </summary>
     IEnumerator increaseCoin(int _health)
     {
-        yield break;
+        totalGoldEnd = (goldCount + _health) * 2;
+        while (_health > 0)
+        {
+            _health--;
+            goldCount++;
+            txtTotalCoinWin.text = goldCount.ToString();
+            yield return null;
+        }
      }
 
     public void ShowWin()
@@ -525,7 +562,11 @@ public class Player : MonoBehaviour
 
     public IEnumerator GetTouchMove()
     {
-        yield break;
+        while (true)
+        {
+            MoveToMouse2();
+            yield return null;
+        }
     }
 
     IEnumerator threadAppear()
@@ -550,12 +591,13 @@ public class Player : MonoBehaviour
     {
         ShopNow.SetActive(false);
         btnStartGame.SetActive(false);
+        StartCoroutine(threadAppear());
     }
 
     public void UseShield()
     {
         useItem = true;
-
+        resumeShield();
     }
 
     /// <summary>
@@ -591,7 +633,9 @@ public class Player : MonoBehaviour
     public void UseMagnet()
     {
         useItem = true;
-
+        bMagnet = true;
+        particleMagnet.SetActive(true);
+        Invoke("ReturnMagnet", 10f);
     }
 
     void ReturnMagnet()
@@ -603,8 +647,9 @@ public class Player : MonoBehaviour
     public void UseDoubleCoin()
     {
         useItem = true;
-
-
+        bDoubleCoin = true;
+        _DoubleCoinEffect.SetActive(true);
+        Invoke("ReturnDoubleCoin", 10f);
     }
 
     void ReturnDoubleCoin()
@@ -617,8 +662,7 @@ public class Player : MonoBehaviour
     public void UseBom()
     {
         useItem = true;
-
-
+        Instantiate<GameObject>(NuclearBom, _myTransform.position, Quaternion.identity);
     }
 
     #region count Utils
@@ -640,9 +684,21 @@ public class Player : MonoBehaviour
     #endregion
   
     public GameObject NuclearBom;
+    /// <summary>
+    /// Raises the level by one up to the last LevelWeapons slot: the pet comes at level 3 and the
+    /// homing missile at 7, as ResumeGame restores them.
+    /// </summary>
     public void UpdateWeapon()
     {
-       
+        if (StatusUpdate < LevelWeapons.Length - 1)
+        {
+            StatusUpdate++;
+            SetStatusUpdate(StatusUpdate);
+            if (StatusUpdate == 3)
+                PetObject = Instantiate<GameObject>(prefab_pet[ShipUsing], _myTransform.position, Quaternion.identity);
+            if (StatusUpdate == 7)
+                HomingMissileWeapon.SetActive(true);
+        }
     }
     #region Move Player
     void MoveToMouse()
@@ -755,6 +811,7 @@ public class Player : MonoBehaviour
     {
         if (isHurt)
         {
+            health -= _damage;
             warning.SetActive(true);
             Invoke("ReturnWarning", 0.1f);
             // Health is clamped to 0..100 before display. A value between 0 and 1 shows as 1, so
@@ -767,6 +824,14 @@ public class Player : MonoBehaviour
                 m_health = 1;
             txtHealth.text = m_health.ToString();
             healthBar.value = health;
+            if (health <= 0)
+            {
+                m_explosion.gameObject.SetActive(true);
+                if (countRevival > 0)
+                    ShowRevive();
+                else
+                    cor_showlose = StartCoroutine(delayShowLose());
+            }
         }
     }
     public void AddScore(int value)
