@@ -104,7 +104,8 @@ public static class Program
         }
     }
 
-    static void Run(Player player, string[] w)
+    /// <summary>Runs one command line, split into words.</summary>
+    public static void Run(Player player, string[] w)
     {
         switch (w.FirstOrDefault())
         {

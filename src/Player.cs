@@ -615,11 +615,6 @@ public class Player : MonoBehaviour
         yield return _delay;
         Shield.SetActive(false);
         yield return _delay;
-
-        Shield.SetActive(true);
-        yield return _delay;
-        Shield.SetActive(false);
-        yield return _delay;
         Shield.SetActive(true);
         yield return _delay;
         Shield.SetActive(false);

@@ -356,13 +356,13 @@ namespace UnityEngine
             if (Time.timeScale > 0)
                 Each("FixedUpdate", m => true);
             Each("Update", m => true);
-            foreach (var due in invokes.FindAll(i => i.at <= clock))
+            foreach (var due in invokes.FindAll(i => Due(i.at)))
             {
                 invokes.Remove(due);
                 Send(due.owner, due.method);
             }
             foreach (Coroutine c in routines.ToArray())
-                if (!c.stopped && !c.endOfFrame && frame >= c.resumeFrame && clock >= c.resumeAt)
+                if (!c.stopped && !c.endOfFrame && frame >= c.resumeFrame && Due(c.resumeAt))
                     c.Step();
             foreach (Coroutine c in routines.ToArray())
                 if (!c.stopped && c.endOfFrame)
@@ -388,6 +388,9 @@ namespace UnityEngine
             Input.touchCount = 0;
             Input.held = Input.wasHeld = false;
         }
+
+        /// <summary>Within a hair of the clock, so that 0.1 s is five frames of 0.02 s.</summary>
+        static bool Due(double at) => clock + 1e-4 >= at;
 
         static void Each(string message, Func<MonoBehaviour, bool> when)
         {
