@@ -13,7 +13,7 @@ namespace DG.Tweening
     {
         readonly Transform target;
         readonly Vector3[] points;
-        readonly float duration;
+        readonly float duration, length;
         float elapsed;
         int loops = 1;
 
@@ -24,6 +24,8 @@ namespace DG.Tweening
             points = new Vector3[path.Length + 1];
             points[0] = target.localPosition;
             path.CopyTo(points, 1);
+            for (int i = 1; i < points.Length; i++)
+                length += Vector3.Distance(points[i - 1], points[i]);
         }
 
         public Tweener SetEase(Ease ease) => this;
@@ -40,9 +42,6 @@ namespace DG.Tweening
         {
             elapsed += deltaTime;
             bool done = loops >= 0 && elapsed >= duration * System.Math.Max(loops, 1);
-            float length = 0;
-            for (int i = 1; i < points.Length; i++)
-                length += Vector3.Distance(points[i - 1], points[i]);
             float left = done ? length : elapsed % duration / duration * length;
             int segment = 1;
             while (segment < points.Length - 1 && left > Vector3.Distance(points[segment - 1], points[segment]))
@@ -56,9 +55,9 @@ namespace DG.Tweening
     {
         public static Tweener DOLocalPath(this Transform target, Vector3[] path, float duration, PathType pathType, PathMode pathMode, int resolution)
         {
-            GameObject runner = GameObject.Find("[DOTween]") ?? new GameObject("[DOTween]");
+            TweenRunner runner = GameObject.Find("[DOTween]")?.GetComponent<TweenRunner>() ?? new GameObject("[DOTween]").AddComponent<TweenRunner>();
             Tweener tween = new Tweener(target, path, duration);
-            (runner.GetComponent<TweenRunner>() ?? runner.AddComponent<TweenRunner>()).tweens.Add(tween);
+            runner.tweens.Add(tween);
             return tween;
         }
     }

@@ -235,7 +235,7 @@ namespace UnityEngine
                 routine.stopped = true;
         }
 
-        public void StopCoroutine(IEnumerator routine) => Engine.routines.FindAll(c => c.root == routine).ForEach(c => c.stopped = true);
+        public void StopCoroutine(IEnumerator routine) => Engine.routines.FindAll(c => c.owner == this && c.root == routine).ForEach(c => c.stopped = true);
         public void StopAllCoroutines() => Engine.routines.FindAll(c => c.owner == this).ForEach(c => c.stopped = true);
 
         /// <summary>Calls the method, private too, once that much scaled time has passed.</summary>
