@@ -526,10 +526,12 @@ public class Player : MonoBehaviour
     Coroutine _checkTouchMove;
     IEnumerator CheckTouchMove()
     {
-        // After an item button is used, movement waits until the finger actually drags. This reads
-        // touch 0 and needs at least one touch.
-        while (Input.GetTouch(0).phase != TouchPhase.Moved)
+        // After an item button is used, movement waits until the finger actually drags. A finger
+        // lifted without a drag ends the wait, and the next press waits again.
+        while (Input.touchCount > 0 && Input.GetTouch(0).phase != TouchPhase.Moved)
             yield return null;
+        if (Input.touchCount == 0)
+            yield break;
         if (coroutineGetTouch != null)
             StopCoroutine(coroutineGetTouch);
         coroutineGetTouch = StartCoroutine(GetTouchMove());

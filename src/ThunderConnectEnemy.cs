@@ -11,13 +11,13 @@ public class ThunderConnectEnemy : MonoBehaviour
     public float timeAmplitude;
     public float delaytime;
     public float startdelay;
-    void Awake()
-    {
-        StartCoroutine(StartAnimateWave());
-    }
+    // The first point whose swing has not started, so a wave cut short by a disable goes on from there.
+    int nextPoint = 1;
 
     void OnEnable()
     {
+        if (nextPoint < listPoint.Length)
+            StartCoroutine(StartAnimateWave());
         StartCoroutine(coroutineUpdate());
     }
 
@@ -33,9 +33,9 @@ public class ThunderConnectEnemy : MonoBehaviour
         // written by updateLinerenderer.
         _lineRenderer.positionCount = listPoint.Length + 1;
         yield return new WaitForSeconds(startdelay);
-        for (int i = 1; i < listPoint.Length; i++)
+        while (nextPoint < listPoint.Length)
         {
-            PointAmplitude(i);
+            PointAmplitude(nextPoint++);
             yield return new WaitForSeconds(delaytime);
         }
         yield return null;

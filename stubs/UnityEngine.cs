@@ -87,7 +87,7 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => held;
         public static bool GetMouseButtonDown(int button) => held && !wasHeld;
         public static bool GetMouseButtonUp(int button) => !held && wasHeld;
-        public static Touch GetTouch(int index) => new Touch
+        public static Touch GetTouch(int index) => index >= touchCount ? throw new ArgumentException("Index out of bounds.") : new Touch
         {
             phase = GetMouseButtonDown(0) ? TouchPhase.Began : !held ? TouchPhase.Ended
                 : mousePosition.Equals(lastPosition) ? TouchPhase.Stationary : TouchPhase.Moved
