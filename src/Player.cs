@@ -245,12 +245,6 @@ public class Player : MonoBehaviour
         HomingMissileWeapon.SetActive(false);
         _myCollider.enabled = false;
         isHurt = false;
-        try
-        {
-        }
-        catch (System.Exception)
-        {
-        }
         yield return new WaitForSeconds(1);
         Vector3 target = new Vector3(_myTransform.position.x, 8, 0);
         // Moves 0.2 world units per frame toward y = 8 and stops within 0.2, so the ship never
@@ -798,7 +792,7 @@ public class Player : MonoBehaviour
         Weapons[weaponType - 1].SetActive(true);
 
         //Sét
-        if (BoostEffect.activeSelf == true && weaponType==6)
+        if (BoostEffect.activeSelf && weaponType==6)
         {
             m_thunder.ActiveLightning(10);
         }
