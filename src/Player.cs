@@ -151,10 +151,8 @@ public class Player : MonoBehaviour
         ThunderWeapon = Weapons[5];
         m_thunder = ThunderWeapon.GetComponent<ThunderWeaponController>();
         bSupperPower = false;
-        right = true;
-        left = right;
-        righttoIdle = false;
-        lefttoIdle = righttoIdle;
+        left = right = true;
+        lefttoIdle = righttoIdle = false;
         
         if (WeaponType == 8)
         {
@@ -446,10 +444,8 @@ public class Player : MonoBehaviour
     {
         if (lefttoIdle)
         {
-            righttoIdle = false;
-            lefttoIdle = righttoIdle;
-            right = true;
-            left = right;
+            lefttoIdle = righttoIdle = false;
+            left = right = true;
             float CurTime = _animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
         }
     }
@@ -458,10 +454,8 @@ public class Player : MonoBehaviour
     {
         if (righttoIdle)
         {
-            righttoIdle = false;
-            lefttoIdle = righttoIdle;
-            right = true;
-            left = right;
+            lefttoIdle = righttoIdle = false;
+            left = right = true;
             float CurTime = _animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
         }
     }
@@ -470,10 +464,8 @@ public class Player : MonoBehaviour
     {
         if (right)
         {
-            right = false;
-            left = right;
-            righttoIdle = true;
-            lefttoIdle = righttoIdle;
+            left = right = false;
+            lefttoIdle = righttoIdle = true;
 
         }
     }
@@ -482,10 +474,8 @@ public class Player : MonoBehaviour
     {
         if (left)
         {
-            right = false;
-            left = right;
-            righttoIdle = true;
-            lefttoIdle = righttoIdle;
+            left = right = false;
+            lefttoIdle = righttoIdle = true;
 
         }
 
