@@ -5,8 +5,8 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Each job of ../shared/jobs.md in the example's scene, frame by frame, as the game runs it.</summary>
-public class JobTests : IDisposable
+/// <summary>The ship scripts in the example's scene, frame by frame, as the game runs them.</summary>
+public class ShipScriptTests : IDisposable
 {
     readonly Player player = DemoScene.Build();
 
